@@ -21,6 +21,23 @@ namespace PluginCommon.UI
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="content">The content to display, with its view model</param>
+        public PluginDialog(PluginDialogContent content)
+        {
+            InitializeComponent();
+            ViewModel = content.ViewModel;
+            ContentHost.Content = content;
+            ViewModel.RequestClose += OnRequestClose;
+            ViewModel.RequestForeground += () => Activate();
+        }
+
+        #endregion
+
         #region Private Implementation
 
         private void OnRequestClose(PluginDialogResult result)

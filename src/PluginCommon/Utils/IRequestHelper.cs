@@ -1,0 +1,11 @@
+using System;
+
+namespace PluginCommon.Utils
+{
+    /// <summary>
+    /// A helper for making web requests, disposed when no longer needed
+    /// </summary>
+    public interface IRequestHelper : IDisposable
+    {
+    }
+}
