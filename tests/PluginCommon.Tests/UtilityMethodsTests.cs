@@ -38,5 +38,12 @@ namespace PluginCommon.Tests
             Assert.Equal(ApartmentState.STA, apartment);
             Assert.NotEqual(caller, thread);
         }
+
+        [Fact]
+        public async Task CallOnBackgroundThreadAsyncFailsWithTheFunctionsException()
+        {
+            await Assert.ThrowsAsync<InvalidOperationException>(() =>
+                UtilityMethods.CallOnBackgroundThreadAsync<int>(() => throw new InvalidOperationException()));
+        }
     }
 }

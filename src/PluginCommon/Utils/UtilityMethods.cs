@@ -3,12 +3,12 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Interop;
 
 namespace PluginCommon.Utils
 {
@@ -29,7 +29,7 @@ namespace PluginCommon.Utils
             // Now we send it an unmanaged message (basically we can't trust that we can access most
             // objects from the WebBrowser Control from C# so we have to give it a C++ style instruction.
             // That would be 81.
-            NativeMethods.InternetSetOption(new WindowInteropHelper(window).Handle, 81, ptrSuppress, 4);
+            NativeMethods.InternetSetOption(IntPtr.Zero, 81, ptrSuppress, 4);
             Marshal.FreeCoTaskMem(ptrSuppress);
         }
 
@@ -114,10 +114,26 @@ namespace PluginCommon.Utils
         public static async Task<T> CallOnBackgroundThreadAsync<T>(Func<T> func)
         {
             var result = default(T);
-            var thread = new Thread(() => result = func());
+            Exception exception = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    result = func();
+                }
+                catch (Exception e)
+                {
+                    exception = e;
+                }
+            });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             await Task.Factory.StartNew(thread.Join);
+            if (exception != null)
+            {
+                ExceptionDispatchInfo.Capture(exception).Throw();
+            }
+
             return result;
         }
     }
