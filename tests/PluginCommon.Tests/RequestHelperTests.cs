@@ -38,7 +38,8 @@ namespace PluginCommon.Tests
             _listener.Close();
         }
 
-        // Answers "missing" with 404, a ranged request with those bytes of File, any other with its method and body.
+        // Answers "missing" with 404, a ranged request with those bytes of File, any other with its method and body;
+        // "slow" after a pause.
         private async Task ServeAsync()
         {
             while (_listener.IsListening)
@@ -53,6 +54,11 @@ namespace PluginCommon.Tests
                 }
 
                 var answer = Encoding.UTF8.GetBytes(request.HttpMethod + " " + body);
+                if (request.Url.AbsolutePath == "/slow")
+                {
+                    await Task.Delay(300);
+                }
+
                 if (request.Url.AbsolutePath == "/missing")
                 {
                     context.Response.StatusCode = 404;
@@ -97,11 +103,11 @@ namespace PluginCommon.Tests
         [Fact]
         public async Task DownloadFileAsyncReturnsTheRangeAskedForAndOnlyForThatRequest()
         {
-            var stream = await _helper.DownloadFileAsync(_url, 2, 5);
+            var download = _helper.DownloadFileAsync(_url + "slow", 2, 5);
             var response = await _helper.SendGetRequestResponseMessageAsync(_url);
 
-            Assert.Equal("2345", new StreamReader(stream).ReadToEnd());
-            Assert.Equal("bytes=2-5", _requests[0].Headers["Range"]);
+            Assert.Equal("2345", new StreamReader(await download).ReadToEnd());
+            Assert.Equal("bytes=2-5", _requests.Single(r => r.Url.AbsolutePath == "/slow").Headers["Range"]);
             Assert.Equal("GET ", await response.Content.ReadAsStringAsync());
         }
 

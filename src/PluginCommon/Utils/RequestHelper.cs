@@ -266,10 +266,9 @@ namespace PluginCommon.Utils
                 return null;
             }
 
-            _client.DefaultRequestHeaders.Range = new RangeHeaderValue(from, to);
-
-            var response = await DoRequestAsync(() => _client.GetAsync(endpoint, _cancellationTokenSource.Token));
-            _client.DefaultRequestHeaders.Range = null;
+            var response = await DoRequestAsync(() => _client.SendAsync(
+                new HttpRequestMessage(HttpMethod.Get, endpoint) { Headers = { Range = new RangeHeaderValue(from, to) } },
+                _cancellationTokenSource.Token));
 
             if (response?.IsSuccessStatusCode == true)
             {
