@@ -40,6 +40,7 @@ namespace PluginCommon.Utils
         /// <returns></returns>
         public static async Task<HttpResponseMessage> DoRequestAsync(Func<Task<HttpResponseMessage>> request, CancellationToken cancelToken)
         {
+            bool isMaster = false;
             // Keep track of our attempts using this var.
             for (var retryCounter = 0; retryCounter < MaxRetries; retryCounter++)
             {
@@ -50,7 +51,7 @@ namespace PluginCommon.Utils
                 {
                     // Make the actual request, awaiting the answer.
                     responseMessage = await request().ConfigureAwait(false);
-                    if (_masterThreadId == Environment.CurrentManagedThreadId)
+                    if (isMaster)
                     {
                         _masterThreadId = -1;
                     }
@@ -103,7 +104,7 @@ namespace PluginCommon.Utils
                 // Tell the user we can't access the website after X attempts, ask if they want to try again.
                 if (isLastTry)
                 {
-                    ShowOrWaitForErrorMessageBox();
+                    isMaster = ShowOrWaitForErrorMessageBox(isMaster);
 
                     // Reset our retry counter if the user wants to try again.
                     if (_shouldRetry)
@@ -121,16 +122,19 @@ namespace PluginCommon.Utils
         }
 
         // Protect accessing/modifying master values via a lock object, since our use doesn't otherwise lock out threads.
-        private static void ShowOrWaitForErrorMessageBox()
+        private static bool ShowOrWaitForErrorMessageBox(bool isMaster)
         {
             lock (ThreadLock)
             {
-                if (_masterThreadId == -1 || _masterThreadId == Environment.CurrentManagedThreadId)
+                if (_masterThreadId == -1 || isMaster)
                 {
                     _masterThreadId = Environment.CurrentManagedThreadId;
                     _shouldRetry = MessageBox.Show(_errorBody, _errorTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                    return true;
                 }
             }
+
+            return false;
         }
 
         #endregion
