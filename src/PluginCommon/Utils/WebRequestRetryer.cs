@@ -45,7 +45,7 @@ namespace PluginCommon.Utils
             for (var retryCounter = 0; retryCounter < MaxRetries; retryCounter++)
             {
                 HttpResponseMessage responseMessage;
-                bool isLastTry = retryCounter == 4;
+                bool isLastTry = retryCounter == MaxRetries - 1;
                 int exceptionType = 0;
                 try
                 {
