@@ -101,12 +101,12 @@ namespace PluginCommon.Utils
         /// <returns>A three-part product version string, or blank if the current process could not be determined.</returns>
         public static string GetProductVersion()
         {
-            var versionInfo = Process.GetCurrentProcess().MainModule;
-            if (versionInfo == null)
+            var mainModule = Process.GetCurrentProcess().MainModule;
+            if (mainModule == null)
             {
                 return string.Empty;
             }
-            var version = new Version(versionInfo.FileVersionInfo.ProductVersion);
+            var version = new Version(mainModule.FileVersionInfo.ProductVersion);
 
             return version.ToString(3);
         }
